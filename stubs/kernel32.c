@@ -10,10 +10,6 @@
 /* Answers the handle of a library already loaded in the process, else null. */
 void *GetModuleHandle(const char *moduleName)
 {
-    if (moduleName == NULL)
-    {
-        return NULL;
-    }
     void *handle = dlopen(moduleName, RTLD_LAZY | RTLD_NOLOAD);
     if (handle != NULL)
     {
@@ -26,10 +22,6 @@ void *GetModuleHandle(const char *moduleName)
 /* Loads a library and answers its handle, or null when it cannot be loaded. */
 void *LoadLibrary(const char *fileName)
 {
-    if (fileName == NULL)
-    {
-        return NULL;
-    }
     return dlopen(fileName, RTLD_LAZY);
 }
 
