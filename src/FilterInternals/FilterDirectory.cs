@@ -102,6 +102,7 @@ namespace FilterInternals
                             // A direct handler registration is tried first, before the indirect
                             // fallback.
                             AddIFilterToList(htIFilterList, keyPeristentIndexInitializer, subkey, keyInprocessorServer.GetValue("", EncodedStrings.GetNullValueText()).ToString());
+                            keyInprocessorServer.Close();
                         }
                         else
                         {
@@ -112,6 +113,7 @@ namespace FilterInternals
                             if (keyPersistentAddinHandler != null)
                             {
                                 string clsid = keyPersistentAddinHandler.GetValue("", EncodedStrings.GetNullValueText()).ToString();
+                                keyPersistentAddinHandler.Close();
                                 // The placeholder stands for a missing default value, so there is
                                 // nothing to look up.
                                 if (!clsid.Equals((string)EncodedStrings.GetNullValueText()))
@@ -121,6 +123,7 @@ namespace FilterInternals
                                     if (keyInprocessorServer != null)
                                     {
                                         AddIFilterToList(htIFilterList, keyPeristentIndexInitializer, subkey, keyInprocessorServer.GetValue("", EncodedStrings.GetNullValueText()).ToString());
+                                        keyInprocessorServer.Close();
                                     }
                                 }
                             }
@@ -130,6 +133,7 @@ namespace FilterInternals
                     {
                     }
                 }
+                keyPeristentIndexInitializer.Close();
             }
             catch (Exception)
             {
@@ -153,6 +157,7 @@ namespace FilterInternals
                     if (keyClsidValue != null)
                     {
                         string value = keyClsidValue.GetValue("", EncodedStrings.GetNullValueText()).ToString();
+                        keyClsidValue.Close();
 
                         if (!value.Equals((string)EncodedStrings.GetNullValueText()))
                         {

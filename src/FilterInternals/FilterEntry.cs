@@ -171,8 +171,11 @@ namespace FilterInternals
                         // Threading model and DLL path come from the same in-process server key,
                         // so they are read together.
                         this.threadingModel = dllRegistry.GetValue((string)EncodedStrings.GetThreadingModelName(), EncodedStrings.GetNullValueText()).ToString();
+                        dllRegistry.Close();
                     }
+                    clsidRegistry.Close();
                 }
+                classRegistry.Close();
             }
             catch (Exception)
             {

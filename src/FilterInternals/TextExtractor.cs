@@ -265,9 +265,7 @@ namespace FilterInternals
                     flags = filter.Init(init_flags, 0, IntPtr.Zero, ref return_flags);
                     if (flags != FilterResult.Ok)
                     {
-                        // This call and the one in the finally block both run on this path, so the
-                        // same RCW is released twice.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(loader);
+                        // The finally block below releases the wrapper on this path as well.
                         return null;
                     }
 
@@ -297,11 +295,12 @@ namespace FilterInternals
                                     // specify buffer size in number of WCHARs
                                     retCode = filter.GetText(ref bufferSize, buffer);
                                     // Characters from the final call, made when the chunk ends,
-                                    // are appended as well, as long as the count is positive.
+                                    // are appended as well, as long as the call succeeded; a
+                                    // failure code leaves the count as it was.
                                     int charWrote = bufferSize;
                                     // Chunks are joined with nothing between them, so words at
                                     // chunk borders can run together.
-                                    if (charWrote > 0)
+                                    if (charWrote > 0 && ((uint)retCode & 0x80000000u) == 0)
                                     {
                                         stringBuffer.Append(buffer, 0, charWrote);
                                     }
