@@ -222,7 +222,7 @@ namespace FilterInternals
             ComTypes.IPersistFile loader = null;
             // Both the buffer and the request size count UTF-16 characters, not bytes, and must
             // stay equal.
-            int bufferSize = (int)10000;
+            int bufferSize = 10000;
             char[] buffer = new char[bufferSize];
             ChunkStat statChunk = new ChunkStat();
             // The initial capacity is only a hint; the builder grows as the chunks are appended.
@@ -230,7 +230,7 @@ namespace FilterInternals
             bool exceptionOccurred = false;
             // Requests normalised paragraphs, hyphens and spaces with hard line breaks, and
             // accepts values that the filter owns.
-            FilterInitFlags fil = FilterInitFlags.CanonParagraphs
+            FilterInitFlags initFlags = FilterInitFlags.CanonParagraphs
                 | FilterInitFlags.HardLineBreaks
                 | FilterInitFlags.CanonHyphens
                 | FilterInitFlags.CanonSpaces
@@ -259,11 +259,10 @@ namespace FilterInternals
 
                     // Init must come after Load, because the filter reads the document at Load and
                     // only then can report its chunks.
-                    FilterResult flags;
-                    FilterInitFlags init_flags = fil;
+                    FilterResult result;
                     FilterResultFlags return_flags = 0;
-                    flags = filter.Init(init_flags, 0, IntPtr.Zero, ref return_flags);
-                    if (flags != FilterResult.Ok)
+                    result = filter.Init(initFlags, 0, IntPtr.Zero, ref return_flags);
+                    if (result != FilterResult.Ok)
                     {
                         // The finally block below releases the wrapper on this path as well.
                         return null;
@@ -273,18 +272,18 @@ namespace FilterInternals
                     bufferSize = 10000;
                     // Leaves the loop on the first non-Ok result, which includes the normal end of
                     // chunks as well as any failure.
-                    while (flags == FilterResult.Ok)
+                    while (result == FilterResult.Ok)
                     {
                         // Property chunks are skipped, so only body text is collected, without
                         // document properties.
-                        flags = filter.GetChunk(ref statChunk);
-                        if (flags == FilterResult.Ok)
+                        result = filter.GetChunk(ref statChunk);
+                        if (result == FilterResult.Ok)
                         {
                             // Check if this is a text chunk
                             if (statChunk.Flags == ChunkFlags.Text)
                             {
                                 // Extract all the text that's part of this chunk
-                                FilterResult retCode = flags;
+                                FilterResult retCode = result;
                                 // GetText returns Ok while more text follows and another code at
                                 // the end of the chunk, which ends this loop.
                                 while (retCode == FilterResult.Ok)
@@ -297,12 +296,11 @@ namespace FilterInternals
                                     // Characters from the final call, made when the chunk ends,
                                     // are appended as well, as long as the call succeeded; a
                                     // failure code leaves the count as it was.
-                                    int charWrote = bufferSize;
                                     // Chunks are joined with nothing between them, so words at
                                     // chunk borders can run together.
-                                    if (charWrote > 0 && ((uint)retCode & 0x80000000u) == 0)
+                                    if (bufferSize > 0 && ((uint)retCode & 0x80000000u) == 0)
                                     {
-                                        stringBuffer.Append(buffer, 0, charWrote);
+                                        stringBuffer.Append(buffer, 0, bufferSize);
                                     }
                                 }
                             }
