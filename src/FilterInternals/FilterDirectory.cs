@@ -57,16 +57,13 @@ namespace FilterInternals
             // becomes one entry.
             GetIFilterFileExtensionTableFormRegistry(IFilterClassIdList);
 
-            IFilterInfo info;
             foreach (Guid key in IFilterClassIdList.Keys)
             {
-                info = null;
                 try
                 {
                     // A failing filter is skipped here, so the list holds only entries that could
                     // be created.
-                    info = new IFilterInfo(key, (IEnumerable)IFilterClassIdList[key]);
-                    iFilterList.Add(info);
+                    iFilterList.Add(new IFilterInfo(key, (IEnumerable)IFilterClassIdList[key]));
                 }
                 catch (Exception)
                 {
