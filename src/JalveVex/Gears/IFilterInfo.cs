@@ -16,12 +16,12 @@ namespace JalveVex.Gears
         /// <summary>
         /// Initializes a new instance of the IFilterInfo class.
         /// </summary>
-        /// <param name="IFilterInfoWrapper">An initializied filter entry reference.</param>
-        internal IFilterInfo(FilterInternals.FilterEntry IFilterInfoWrapper)
+        /// <param name="entry">An initializied filter entry reference.</param>
+        internal IFilterInfo(FilterInternals.FilterEntry entry)
         {
             // Shares the given entry, so two infos built from it report the same cached extension
             // string.
-            this.entry = IFilterInfoWrapper;
+            this.entry = entry;
         }
 
         /// <summary>
