@@ -51,10 +51,10 @@ namespace FilterInternals
         private StringDictionary extensions;
 
         /// <summary>
-        /// Saves the current extension-string during the calls to
-        /// function returning this extension string.
+        /// Saves the separator of the current extension string, which
+        /// the default extension string uses.
         /// </summary>
-        private string extensionString;
+        private string separator;
 
         /// <summary>
         /// Saves the extension string calculated from all file extensions
@@ -81,7 +81,7 @@ namespace FilterInternals
             this.title = String.Empty;
             this.dllName = String.Empty;
             this.threadingModel = String.Empty;
-            this.extensionString = String.Empty;
+            this.separator = String.Empty;
             this.extensionStringValue = String.Empty;
 
             this.classID = classID;
@@ -102,7 +102,7 @@ namespace FilterInternals
             {
                 this.extensions.Add(ext, ext);
             }
-            this.extensionString = (string)EncodedStrings.GetDefaultSeparator();
+            this.separator = (string)EncodedStrings.GetDefaultSeparator();
             // Empty means nothing is cached yet, so the first request builds the string.
             this.extensionStringValue = "";
         }
@@ -283,7 +283,7 @@ namespace FilterInternals
         internal string GetDefaultExtensionsString()
         {
             // Uses whatever separator was requested last, not a fixed one.
-            return GetExtensionsString(this.extensionString);
+            return GetExtensionsString(this.separator);
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace FilterInternals
         {
             // Rebuilds when the separator changes or nothing is cached yet; with no extensions the
             // result stays empty and is rebuilt on every call.
-            if (separator != this.extensionString || this.extensionStringValue == "")
+            if (separator != this.separator || this.extensionStringValue == "")
             {
                 StringBuilder sb = new StringBuilder();
                 foreach (string ext in this.Extensions)
@@ -311,7 +311,7 @@ namespace FilterInternals
             }
 
             // Remembers the separator, so the next default call returns this same string.
-            this.extensionString = separator;
+            this.separator = separator;
 
             return this.extensionStringValue;
         }
